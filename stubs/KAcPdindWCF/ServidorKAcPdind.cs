@@ -8,6 +8,7 @@ using KAcPdindBD.ServiceReference;
 
 namespace KAcPdindWCF
 {
+    //Con IncludeExceptionDetailInFaults, Mono entrega al cliente el mensaje de cada FaultException.
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class ServidorKAcPdind : IKAcPdindWCF
     {

@@ -36,6 +36,7 @@ namespace KAcPdindBD.Tests
             object x_data_out;
             string x_txtError;
             Assert.Equal(0, kactus.ProgramLogin(new object[] { "ana", "clave" }, out x_data_out, out x_txtError));
+            Assert.Equal(new object[] { "ana" }, (object[])x_data_out);
             return kactus;
         }
 
@@ -71,13 +72,7 @@ namespace KAcPdindBD.Tests
         [Fact]
         public void ConectaYEntra()
         {
-            var kactus = new KAcPdind();
-            kactus.Set_Appserver("localhost", puerto.ToString());
-            object x_data_out;
-            string x_txtError;
-            Assert.Equal(0, kactus.ProgramLogin(new object[] { "ana", "clave" }, out x_data_out, out x_txtError));
-            Assert.Equal(new object[] { "ana" }, (object[])x_data_out);
-            kactus.Dispose();
+            Conectar().Dispose();
         }
 
         [Fact]
