@@ -20,8 +20,8 @@ namespace KAcPdindWCF
         public static void Main(string[] args)
         {
             int puerto = args.Length > 0 ? int.Parse(args[0]) : 8090;
-            AbrirServidor(puerto);
-            Console.WriteLine("KAcPdindWCF escuchando en net.tcp://localhost:" + puerto + "/IKAcPdindWCF");
+            var host = AbrirServidor(puerto);
+            Console.WriteLine("KAcPdindWCF escuchando en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
