@@ -231,6 +231,10 @@ namespace KAcPdindBD.Tests
             string x_txtError;
             Assert.Equal(1, kactus.ProgramLogin(new object[] { "", "clave" }, out x_data_out, out x_txtError));
             Assert.Contains("usuario", x_txtError);
+
+            ReiniciarServidor();
+            Assert.Equal(1, kactus.ProgramLogin(new object[] { "ana", "clave" }, out x_data_out, out x_txtError));
+            Assert.NotEqual("", x_txtError);
             kactus.Dispose();
         }
 
