@@ -12,7 +12,7 @@ namespace KAcPdindWCF
         public static ServiceHost AbrirServidor(int puerto)
         {
             var host = new ServiceHost(typeof(ServidorKAcPdind));
-            host.AddServiceEndpoint(typeof(IKAcPdindWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKAcPdindWCF");
+            host.AddServiceEndpoint(typeof(IKAcPdindWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/IKAcPdindWCF");
             host.Open();
             return host;
         }
