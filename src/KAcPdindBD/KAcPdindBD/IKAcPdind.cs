@@ -9,7 +9,7 @@ namespace KAcPdindBD
     {
 
 
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
 
 
 

@@ -19,13 +19,13 @@ namespace KAcPdindBD
         private object g_data_out;
         private string g_Txterror;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -501,11 +501,11 @@ namespace KAcPdindBD
 
         #endregion Implementación Interface IKAcPdind
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            var channelFactory = new ServiceWrapper<ServiceReference.IKAcPdindWCF>(valueA, valueB);
+            g_servidor = servidor;
+            g_puerto = puerto;
+            var channelFactory = new ServiceWrapper<ServiceReference.IKAcPdindWCF>(servidor, puerto);
             com = channelFactory.Channel;
         }
 
