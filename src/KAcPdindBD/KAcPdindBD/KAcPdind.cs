@@ -35,7 +35,7 @@ namespace KAcPdindBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            var result = null as object;
+            object result;
             try
             {
                 result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -83,16 +83,16 @@ namespace KAcPdindBD
                 if (Params is DBNull)
                     Params = "";
 
-                var x_params = null as object[];
-                if (Params is object[] && !(Params is DBNull))
-                    x_params = (object[])(Params);
+                object[] x_params;
+                if (Params is object[])
+                    x_params = (object[])Params;
                 else
                 {
                     x_params = new object[1];
                     x_params[0] = Params;
                 }
 
-                var result = null as object;
+                object result;
                 try
                 {
                     result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref x_params, ref OwnerData);
@@ -296,7 +296,7 @@ namespace KAcPdindBD
 
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            var x_pDataIn = null as object[];
+            object[] x_pDataIn;
             if (pDataIN is DBNull)
             {
                 x_pDataIn = new object[1];
@@ -413,8 +413,7 @@ namespace KAcPdindBD
             try
             {
                 object[] z_pDataIN = (object[])pDataIN;
-                int result = com.GenerarRMT(z_pDataIN);
-                return result;
+                return com.GenerarRMT(z_pDataIN);
             }
             catch (FaultException fexc)
             {
@@ -505,8 +504,7 @@ namespace KAcPdindBD
         {
             g_servidor = servidor;
             g_puerto = puerto;
-            var channelFactory = new ServiceWrapper<ServiceReference.IKAcPdindWCF>(servidor, puerto);
-            com = channelFactory.Channel;
+            com = new ServiceWrapper<ServiceReference.IKAcPdindWCF>(servidor, puerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -521,7 +519,7 @@ namespace KAcPdindBD
                 if (channel.State == CommunicationState.Faulted)
                     channel.Abort();
                 else
-                    ((ICommunicationObject)channel).Close();
+                    channel.Close();
             }
         }
 
